@@ -132,5 +132,23 @@ namespace torneTec.FbxCtrConfiguration.Tests
             Assert.Equal("63", pduInformation.GetUpdateBitPosition("3", "1", "2", "CH_A"));
             Assert.Equal("-1", pduInformation.GetUpdateBitPosition("1", "0", "1", "CH_A"));
         }
+
+        [Fact]
+        public void GetNextImporterMessage_GivesTheCheckersMessageForATriggeringThatNoEcuSends()
+        {
+            string fileName = SampleWith("<fx:OUTPUT-PORT ID=\"OUT_2_B4\"><fx:FRAME-TRIGGERING-REF ID-REF=\"FT_B4\"/></fx:OUTPUT-PORT>", "");
+            IFbxCtrConfiguration configuration = this.Open("ECU_1", fileName);
+            Assert.Equal("Frame triggering FT_B4 (slot id 4) is sent by no ECU.", configuration.GetNextImporterMessage());
+            Assert.Equal("", configuration.GetNextImporterMessage());
+        }
+
+        [Fact]
+        public void GetNextImporterMessage_GivesTheImportersMessageForAPortThatRefersToNoTriggering()
+        {
+            string fileName = SampleWith("\"IN_1_A3\"><fx:FRAME-TRIGGERING-REF ID-REF=\"FT_A3\"", "\"IN_1_A3\"><fx:FRAME-TRIGGERING-REF ID-REF=\"FT_X\"");
+            Assert.Equal(
+                "Port IN_1_A3 refers to frame triggering FT_X, which no channel of the cluster holds; the port is left out.",
+                this.Open("ECU_1", fileName).GetNextImporterMessage());
+        }
     }
 }

@@ -90,6 +90,10 @@ namespace torneTec.Common.BusData.Importer
     {
         public const string FibexNamespace = "http://www.asam.net/xml/fbx";
 
+        public const int MainModuleNumber = 20;
+
+        public const int SubModuleNumber = 1;
+
         private readonly BusDataModel model;
 
         private BusDataChecker checker;
@@ -115,7 +119,8 @@ namespace torneTec.Common.BusData.Importer
         }
 
         /// <summary>
-        /// Fills the model with the cluster of the given ID and every ECU that has a connector on its channels.
+        /// Fills the model with the cluster of the given ID and every ECU that has a connector on its channels,
+        /// reports a port that refers to no frame triggering of those channels (message 1), then runs the checker.
         /// </summary>
         public void ImportBusInformationForClusters(string fileName, string clusterName)
         {
@@ -214,11 +219,15 @@ namespace torneTec.Common.BusData.Importer
                     FlexRayECUConnector connector = new FlexRayECUConnector { CommunicationController = controllers[Text(connectorNode, "fx:CONTROLLER-REF/@ID-REF")] };
                     foreach (XmlElement portNode in connectorNode.SelectNodes("fx:INPUTS/fx:INPUT-PORT | fx:OUTPUTS/fx:OUTPUT-PORT", ns))
                     {
-                        if (triggerings.TryGetValue(Text(portNode, "fx:FRAME-TRIGGERING-REF/@ID-REF"), out FlexRayFrameTriggering triggering))
+                        string reference = Text(portNode, "fx:FRAME-TRIGGERING-REF/@ID-REF");
+                        if (!triggerings.TryGetValue(reference, out FlexRayFrameTriggering triggering))
                         {
-                            Port port = new Port { ECUConnector = connector, FrameTriggerings = triggering };
-                            (portNode.LocalName == "INPUT-PORT" ? connector.InPorts : triggering.OutPorts).Add(port);
+                            this.ImportMessage?.Invoke(this, new MessageEventArguments(MainModuleNumber, SubModuleNumber, 1, MessageSeverity.Warning, portNode.GetAttribute("ID"), reference));
+                            continue;
                         }
+
+                        Port port = new Port { ECUConnector = connector, FrameTriggerings = triggering };
+                        (portNode.LocalName == "INPUT-PORT" ? connector.InPorts : triggering.OutPorts).Add(port);
                     }
 
                     ecu.EcuConnectors.Add(connector);
@@ -229,6 +238,8 @@ namespace torneTec.Common.BusData.Importer
                     this.model.ECUs.Add(ecu);
                 }
             }
+
+            this.checker?.Check(this.model, this.ImportMessage);
         }
     }
 }

@@ -115,9 +115,9 @@ namespace torneTec.FbxCtrConfiguration
         {
             Type interfaceType = typeof(IBusDataImporter);
             StringBuilder resourceFile = new StringBuilder(interfaceType.Assembly.Location);
-            int dirEnd = resourceFile.ToString().LastIndexOf("\\");
+            int dirEnd = resourceFile.ToString().LastIndexOf(Path.DirectorySeparatorChar);
             resourceFile.Remove(dirEnd, resourceFile.Length - dirEnd);
-            resourceFile.Insert(resourceFile.Length, "\\torneTec.Common.BusData.Checker.en-us.msgres");
+            resourceFile.Insert(resourceFile.Length, Path.DirectorySeparatorChar + "torneTec.Common.BusData.Checker.en-us.msgres");
             return resourceFile.ToString();
         }
 
@@ -129,9 +129,9 @@ namespace torneTec.FbxCtrConfiguration
         {
             Type interfaceType = typeof(IBusDataImporter);
             StringBuilder resourceFile = new StringBuilder(interfaceType.Assembly.Location);
-            int dirEnd = resourceFile.ToString().LastIndexOf("\\");
+            int dirEnd = resourceFile.ToString().LastIndexOf(Path.DirectorySeparatorChar);
             resourceFile.Remove(dirEnd, resourceFile.Length - dirEnd);
-            resourceFile.Insert(resourceFile.Length, "\\torneTec.Common.BusData.Importer.en-us.msgres");
+            resourceFile.Insert(resourceFile.Length, Path.DirectorySeparatorChar + "torneTec.Common.BusData.Importer.en-us.msgres");
             return resourceFile.ToString();
         }
 
