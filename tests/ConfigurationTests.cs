@@ -51,6 +51,7 @@ namespace torneTec.FbxCtrConfiguration.Tests
         {
             IFbxCtrConfiguration configuration = this.Create();
             configuration.LoadFibexFile(Sample);
+            Assert.Equal("", configuration.GetSelectedClusterName());
             Assert.NotEqual("", configuration.SetClusterId("CL_UNKNOWN"));
             Assert.Equal("", configuration.SetClusterId("CL_FR"));
             Assert.Equal("CL_FR", configuration.GetSelectedClusterName());
@@ -59,7 +60,11 @@ namespace torneTec.FbxCtrConfiguration.Tests
         [Fact]
         public void SetEcuId_SelectsTheEcuAndRefusesAnUnknownOne()
         {
-            IFbxCtrConfiguration configuration = this.Open("ECU_1");
+            IFbxCtrConfiguration configuration = this.Create();
+            configuration.LoadFibexFile(Sample);
+            configuration.SetClusterId("CL_FR");
+            Assert.Equal("", configuration.GetSelectedControllerName());
+            Assert.Equal("", configuration.SetEcuId("ECU_1"));
             Assert.NotEqual("", configuration.SetEcuId("ECU_UNKNOWN"));
             Assert.Equal("", configuration.SetEcuId("ECU_2"));
             Assert.Equal("ECU_2", configuration.GetSelectedControllerName());
@@ -93,6 +98,10 @@ namespace torneTec.FbxCtrConfiguration.Tests
             IFbxCtrConfiguration configuration = this.Open("ECU_1");
             Assert.Equal("ECU_3", configuration.GetEcuNameByTransmissionSlotId("3"));
             Assert.Equal("", configuration.GetEcuNameByTransmissionSlotId("99"));
+
+            // slot 4 sent by no ECU
+            configuration = this.Open("ECU_1", SampleWith("<fx:OUTPUT-PORT ID=\"OUT_2_B4\"><fx:FRAME-TRIGGERING-REF ID-REF=\"FT_B4\"/></fx:OUTPUT-PORT>", ""));
+            Assert.Equal("", configuration.GetEcuNameByTransmissionSlotId("4"));
         }
     }
 
@@ -109,6 +118,13 @@ namespace torneTec.FbxCtrConfiguration.Tests
             IFbxPduInformation pduInformation = (IFbxPduInformation)this.Open("ECU_1", fileName);
             Assert.Equal("63", pduInformation.GetUpdateBitPosition("3", "1", "2", "A"));
             Assert.Equal("-1", pduInformation.GetUpdateBitPosition("1", "0", "1", "A"));
+
+            // slot 3 also at offset 0, repetition 1, with update bit 7
+            fileName = SampleWith("<fx:SLOT-ID>1</fx:SLOT-ID>", "<fx:SLOT-ID>3</fx:SLOT-ID><fx:UPDATE-BIT-POSITION>7</fx:UPDATE-BIT-POSITION>");
+            pduInformation = (IFbxPduInformation)this.Open("ECU_1", fileName);
+            Assert.Equal("7", pduInformation.GetUpdateBitPosition("3", "0", "1", "A"));
+            Assert.Equal("-1", pduInformation.GetUpdateBitPosition("3", "1", "2", "A"));
+            Assert.Equal("-1", pduInformation.GetUpdateBitPosition("3", "0", "1", "B"));
         }
     }
 
@@ -131,6 +147,11 @@ namespace torneTec.FbxCtrConfiguration.Tests
             IFbxPduInformation pduInformation = (IFbxPduInformation)this.Open("ECU_1");
             Assert.Equal("63", pduInformation.GetUpdateBitPosition("3", "1", "2", "CH_A"));
             Assert.Equal("-1", pduInformation.GetUpdateBitPosition("1", "0", "1", "CH_A"));
+
+            // slot 3 also on channel B at offset 0, repetition 4, without an update bit
+            pduInformation = (IFbxPduInformation)this.Open("ECU_1", SampleWith("<fx:SLOT-ID>4</fx:SLOT-ID>", "<fx:SLOT-ID>3</fx:SLOT-ID>"));
+            Assert.Equal("63", pduInformation.GetUpdateBitPosition("3", "1", "2", "CH_A"));
+            Assert.Equal("-1", pduInformation.GetUpdateBitPosition("3", "0", "4", "CH_B"));
         }
 
         [Fact]

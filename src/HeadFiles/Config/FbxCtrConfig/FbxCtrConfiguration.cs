@@ -195,7 +195,7 @@ namespace torneTec.FbxCtrConfiguration
             return "";
         }
         
-        private XmlNode GetFrameTriggeringNodeBySlotId(XmlNode rootNode, string slotId)
+        private XmlNode GetFrameTriggeringNodeBySlotId(XmlNode rootNode, string slotId, string baseCycle = null, string cycleRepetition = null)
         {
             XmlNode TriggerNode = FindSubnodeByNodeName(rootNode, "fx:FRAME-TRIGGERINGS");
             if (TriggerNode != null && TriggerNode.HasChildNodes)
@@ -203,7 +203,9 @@ namespace torneTec.FbxCtrConfiguration
                 foreach (XmlNode tNode in TriggerNode)
                 {
                     XmlNode SlotIdNode = FindSubnodeByNodeName(tNode, "fx:SLOT-ID");
-                    if (SlotIdNode.HasChildNodes && slotId == SlotIdNode.FirstChild.Value)
+                    if (SlotIdNode.HasChildNodes && slotId == SlotIdNode.FirstChild.Value
+                        && (baseCycle == null || baseCycle == GetFlxConfigValue(FindSubnodeByNodeName(tNode, "fx:BASE-CYCLE")))
+                        && (cycleRepetition == null || cycleRepetition == GetFlxConfigValue(FindSubnodeByNodeName(tNode, "fx:CYCLE-REPETITION"))))
                     {
                         return SlotIdNode;
                     }
@@ -434,7 +436,7 @@ namespace torneTec.FbxCtrConfiguration
         /// <returns>flexray cluster name</returns>
         public string GetSelectedClusterName()
         {
-            if (m_initialized)
+            if (m_initialized && m_flexrayCluster != null)
             {
                 if (m_flexrayCluster.Attributes != null)
                 {
@@ -458,7 +460,7 @@ namespace torneTec.FbxCtrConfiguration
         /// <returns>the controller name</returns>
         public string GetSelectedControllerName()
         {
-            if (m_initialized)
+            if (m_initialized && m_masterEcu != null)
             {
                 if (m_masterEcu.Attributes != null)
                 {
@@ -667,8 +669,8 @@ namespace torneTec.FbxCtrConfiguration
         public string GetUpdateBitPosition(string strSlotId, string strOffset, string strRepetition, string strChannel)
         {
             string strUpdateBitPosition = "-1";
-            XmlNode UpdateParentNode = GetFrameTriggeringNodeBySlotId(this.m_flexrayChannel, strSlotId);
-            if (UpdateParentNode == null)
+            XmlNode UpdateParentNode = GetFrameTriggeringNodeBySlotId(this.m_flexrayChannel, strSlotId, strOffset, strRepetition);
+            if (UpdateParentNode == null || strChannel != GetFlxConfigValue(FindSubnodeByNodeName(this.m_flexrayChannel, "flexray:FLEXRAY-CHANNEL-NAME")))
             {
                 return strUpdateBitPosition;
             }

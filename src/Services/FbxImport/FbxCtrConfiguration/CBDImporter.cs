@@ -487,7 +487,7 @@ namespace torneTec.FbxCtrConfiguration
         /// <returns>ECU name.</returns>
         public string GetSelectedControllerName()
         {
-            return SelectedEcu.ID;
+            return SelectedEcu == null ? string.Empty : SelectedEcu.ID;
         }
 
         /// <summary>
@@ -496,7 +496,7 @@ namespace torneTec.FbxCtrConfiguration
         /// <returns>FlexRay cluster name.</returns>
         public string GetSelectedClusterName()
         {
-            return SelectedCluster.ID;
+            return SelectedCluster == null ? string.Empty : SelectedCluster.ID;
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace torneTec.FbxCtrConfiguration
             {
                 foreach (IAbsolutelyScheduledTiming timing in triggering.AbsolutelyScheduledTimings)
                 {
-                    if (timing.SlotId.ToString() == strInitialCmdSlotId)
+                    if (timing.SlotId.ToString() == strInitialCmdSlotId && triggering.OutPorts.Count > 0)
                     {
                         XcpTriggering = triggering;
                         string ecuName = XcpTriggering.OutPorts[0].ECUConnector.CommunicationController.ECU.ID;
@@ -648,7 +648,8 @@ namespace torneTec.FbxCtrConfiguration
             {
                 foreach (IAbsolutelyScheduledTiming timing in triggering.AbsolutelyScheduledTimings)
                 {
-                    if (timing.SlotId.ToString() == strSlotId)
+                    if (timing.SlotId.ToString() == strSlotId && timing.BaseCycle.ToString() == strOffset
+                        && timing.CycleRepetition.ToString() == strRepetition && triggering.Channel.ID == strChannel)
                     {
                         if (triggering.Frame.IPDUInstances.Count > 0)
                         {
