@@ -1,5 +1,5 @@
 // Stand-in for the maker's bus data model (torneTec.Common.BusData.Model), written for this
-// project: only the entities and members that CBDImporter.cs reads, filled by BusDataImporter.
+// project: only the entities and members that CBDImporterFacade.cs reads, filled by BusDataImporter.
 namespace torneTec.Common.BusData.Model.Interfaces
 {
     using System.Collections.Generic;
