@@ -111,7 +111,7 @@ namespace torneTec.FbxCtrConfiguration
         /// Construct the full name of the checker message resource file.
         /// </summary>
         /// <returns>The full qualified name.</returns>
-        private string GetCheckerResourceFileNameANdPath()
+        private string GetCheckerResourceFileNameAndPath()
         {
             Type interfaceType = typeof(IBusDataImporter);
             StringBuilder resourceFile = new StringBuilder(interfaceType.Assembly.Location);
@@ -142,7 +142,7 @@ namespace torneTec.FbxCtrConfiguration
         /// <returns>The message string.</returns>
         private string GetMessageString(MessageEventArguments messageEventArguments)
         {
-            string checkerResourceFile = this.GetCheckerResourceFileNameANdPath();
+            string checkerResourceFile = this.GetCheckerResourceFileNameAndPath();
             string importerResourceFile = this.GetImporterResourceFileAndPath();
             ITextResourceContainer textResourceContainer = TextResourceContainerFactory.Create();
             textResourceContainer.AddResource(new FileInfo(checkerResourceFile));
@@ -362,16 +362,14 @@ namespace torneTec.FbxCtrConfiguration
                 string fibexIdString = property.Name;
                 if (propertyName == fibexIdString)
                 {
-                    MemberInfo member = property;
-                    foreach (object attributeDefinition in member.GetCustomAttributes(true))
+                    foreach (object attributeDefinition in property.GetCustomAttributes(true))
                     {
                         FibexIdAttribute fibexAttribute = attributeDefinition as FibexIdAttribute;
                         if (fibexAttribute != null)
                         {
                             if ("FibexIdAttribute" == fibexAttribute.AttributeName)
                             {
-                                string strFibexId = fibexAttribute.Name;
-                                return strFibexId;
+                                return fibexAttribute.Name;
                             }
                         }
                     }
@@ -383,7 +381,7 @@ namespace torneTec.FbxCtrConfiguration
 
         /// <summary>
         /// This function returns a specific parameter value for a fibex parameter Id.
-        /// Attention: The fibex Id must not be given as it is literateros defined in
+        /// Attention: The fibex Id must not be given as it is literally defined in
         /// the FIBEX definition file. For example, the parameter CAN-BIT-COUNT-PER-BIT
         /// must be given CanBitCountPerBit.
         /// </summary>
@@ -419,8 +417,7 @@ namespace torneTec.FbxCtrConfiguration
             {
                 if (property.Name == strFibexPID)
                 {
-                    str = property.GetValue(SelectedController, null).ToString();
-                    return str;
+                    return property.GetValue(SelectedController, null).ToString();
                 }
             }
 
@@ -429,8 +426,7 @@ namespace torneTec.FbxCtrConfiguration
             {
                 if (property.Name == strFibexPID)
                 {
-                    str = property.GetValue(SelectedCluster, null).ToString();
-                    return str;
+                    return property.GetValue(SelectedCluster, null).ToString();
                 }
             }
 
@@ -513,8 +509,7 @@ namespace torneTec.FbxCtrConfiguration
                     if (timing.SlotId.ToString() == strInitialCmdSlotId && triggering.OutPorts.Count > 0)
                     {
                         XcpTriggering = triggering;
-                        string ecuName = XcpTriggering.OutPorts[0].ECUConnector.CommunicationController.ECU.ID;
-                        return ecuName;
+                        return XcpTriggering.OutPorts[0].ECUConnector.CommunicationController.ECU.ID;
                     }
                 }
             }
@@ -713,8 +708,7 @@ namespace torneTec.FbxCtrConfiguration
             /// <returns>The attribute</returns>
             public override string ToString()
             {
-                string attr = Name;
-                return attr;
+                return Name;
             }
         }
     }

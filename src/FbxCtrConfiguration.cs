@@ -488,7 +488,6 @@ namespace torneTec.FbxCtrConfiguration
         /// <returns>name of ecu</returns>
         public string GetEcuNameByTransmissionSlotId(string strInitialCmdSlotId)
         {
-            XmlNode TriggeringNode = GetFrameTriggeringNodeBySlotId(this.m_flexrayChannel, strInitialCmdSlotId);
             string FrameTriggerRef  =  GetFrameTriggeringReferenceBySlotId(this.m_flexrayChannel, strInitialCmdSlotId);
             if ("" ==  FrameTriggerRef)
             {

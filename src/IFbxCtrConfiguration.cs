@@ -13,7 +13,7 @@ namespace torneTec.FbxCtrConfiguration
     {
         /// <summary>
         /// This function returns a specific parameter value for a fibex parameter Id.
-        /// Attention: The fibex Id must not be given as it is literateros defined in
+        /// Attention: The fibex Id must not be given as it is literally defined in
         /// the FIBEX defintion file. For example the parameter CAN-BIT-COUNT-PER-BIT
         /// must be given CanBitCountPerBit.
         /// </summary>
